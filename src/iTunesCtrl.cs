@@ -40,6 +40,7 @@ namespace iTuxxxListConverter.iTunes
 		{
 			if (iTunesApp != null)
 			{
+				if (Marshal.IsComObject(iTunesApp))
 				Marshal.FinalReleaseComObject(iTunesApp);
 				iTunesApp = null;
 			}
@@ -232,6 +233,7 @@ namespace iTuxxxListConverter.iTunes
 			int intCount = 0;
 			string strMsg = "RemoveDeadTracks実行中...";
 			string title = null;
+			this.deletedTracks = 0;
 			if (eProgressBarWithMSG != null) eProgressBarWithMSG(0, strMsg);		//ProgressBar
 			MyTaskbarManager.ClearProgress();
 			try

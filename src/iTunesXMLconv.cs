@@ -243,7 +243,7 @@ namespace iTuxxxListConverter
 			this.checkMusicList.Size = new System.Drawing.Size(256, 32);
 			this.checkMusicList.TabIndex = 21;
 			this.checkMusicList.Text = "\"ミュージック\"も対象とする(これも登録ファイル数が多いと処理に時間がかかります…)";
-			this.checkMusicList.CheckStateChanged += new System.EventHandler(this.checkLibrary_CheckStateChanged);
+			this.checkMusicList.CheckedChanged += new System.EventHandler(this.checkLibrary_CheckStateChanged);
 			// 
 			// checkLibrary
 			// 
@@ -252,7 +252,7 @@ namespace iTuxxxListConverter
 			this.checkLibrary.Size = new System.Drawing.Size(256, 32);
 			this.checkLibrary.TabIndex = 20;
 			this.checkLibrary.Text = "ライブラリも対象とする(登録ファイル数によっては処理に時間がかかります）";
-			this.checkLibrary.CheckStateChanged += new System.EventHandler(this.checkLibrary_CheckStateChanged);
+			this.checkLibrary.CheckedChanged += new System.EventHandler(this.checkLibrary_CheckStateChanged);
 			// 
 			// groupBox2
 			// 
@@ -653,6 +653,7 @@ namespace iTuxxxListConverter
 			}
 			
 			checkCheckedOnly.Checked = MyConfig.CheckedOnly;
+			myTunesCtrl.CheckedOnly = checkCheckedOnly.Checked;
 			
 			myTunesCtrl.eProgressBarWithMSG += new iTuxxxListConverter.iTunes.iTunesCtrl.ProgressBarEventHandlerWithMSG(this.iTunesCtrl_ProgressPerformWithMSG);
 			
