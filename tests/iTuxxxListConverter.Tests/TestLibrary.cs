@@ -34,7 +34,7 @@ namespace iTuxxxListConverter.Tests
 			tracks.AppendFormat("<key>{0}</key><dict><key>Track ID</key><integer>{0}</integer><key>Name</key><string>{1}</string>", id, Escape(name))
 				.AppendFormat("<key>Album</key><string>{0}</string><key>Total Time</key><integer>{1}</integer>", Escape(album), seconds * 1000 + 400)
 				.AppendFormat("<key>Track Type</key><string>{0}</string><key>Location</key><string>{1}</string>", file ? "File" : "URL",
-					file ? new Uri(PathOf(name)).AbsoluteUri : "http://stream.invalid/" + id)
+					Escape(file ? new Uri(PathOf(name)).AbsoluteUri : "http://stream.invalid/" + id))
 				.Append(disabled ? "<key>Disabled</key><true/>" : "").Append("</dict>");
 			return id;
 		}
