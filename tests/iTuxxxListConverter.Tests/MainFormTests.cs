@@ -9,7 +9,7 @@ namespace iTuxxxListConverter.Tests
 {
 	public class MainFormTests
 	{
-		static TestLibrary Sample()
+		internal static TestLibrary Sample()
 		{
 			TestLibrary lib = new TestLibrary();
 			int a = lib.Track("One"), b = lib.Track("Two");
@@ -85,6 +85,46 @@ namespace iTuxxxListConverter.Tests
 				app.List.SetSelected(1, true);
 				app.Click("btnSelectAll");
 				Assert.Equal(2, app.List.SelectedItems.Count);
+			}
+		}
+	
+		[Fact]
+		public void ClosingKeepsTheSettingsForTheNextStart()
+		{
+			TestLibrary lib = Sample();
+			using (FormDriver first = new FormDriver())
+			{
+				first.Get<TextBox>("textDirectory").Text = lib.Out;
+				first.Get<RadioButton>("radioM3U").Checked = true;
+				first.Get<RadioButton>("radioRandom").Checked = true;
+				foreach (string box in new[] { "checkLibrary", "checkMusicList", "checkCheckedOnly" })
+					first.Get<CheckBox>(box).Checked = true;
+				first.Get<ComboBox>("cmbEncoding").SelectedValue = 932;
+				first.Close();
+				using (FormDriver next = new FormDriver())
+				{
+					Assert.Equal(lib.Out, next.Get<TextBox>("textDirectory").Text);
+					Assert.True(next.Get<RadioButton>("radioM3U").Checked);
+					Assert.True(next.Get<RadioButton>("radioRandom").Checked);
+					Assert.All(new[] { "checkLibrary", "checkMusicList", "checkCheckedOnly" }, box => Assert.True(next.Get<CheckBox>(box).Checked));
+					Assert.Equal(932, next.Get<ComboBox>("cmbEncoding").SelectedValue);
+					Assert.Equal(new[] { "Library", "ミュージック", "Mix", "Road" }, next.Items);
+					Assert.Empty(next.MessageBoxes);
+				}
+			}
+		}
+
+		[Fact]
+		public void AnIniThatCannotBeReadGivesTheDefaults()
+		{
+			Sample();
+			File.WriteAllText(FormDriver.IniPath, "not a setting");
+			using (FormDriver app = new FormDriver())
+			{
+				Assert.Equal("確認", app.MessageBoxes.Last());
+				Assert.Equal(Environment.GetFolderPath(Environment.SpecialFolder.MyMusic), app.Get<TextBox>("textDirectory").Text);
+				Assert.True(app.Get<RadioButton>("radioWPL").Checked);
+				Assert.Equal(new[] { "Mix", "Road" }, app.Items);
 			}
 		}
 	}
