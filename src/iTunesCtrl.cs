@@ -40,8 +40,7 @@ namespace iTuxxxListConverter.iTunes
 		{
 			if (iTunesApp != null)
 			{
-				if (Marshal.IsComObject(iTunesApp))
-				Marshal.FinalReleaseComObject(iTunesApp);
+				if (Marshal.IsComObject(iTunesApp)) Marshal.FinalReleaseComObject(iTunesApp);
 				iTunesApp = null;
 			}
 			System.GC.Collect();

@@ -530,7 +530,7 @@ namespace iTuxxxListConverter
 			sbFileHeader.AppendLine("    <head>");
 			sbFileHeader.AppendFormat("        <meta name=\"Generator\" content=\"{0} -- {1}\"/>", Application.ProductName, Application.ProductVersion);
 			sbFileHeader.AppendLine();
-			sbFileHeader.AppendFormat("        <title>{0}</title>", System.IO.Path.GetFileNameWithoutExtension(XMLfile));
+			sbFileHeader.AppendFormat("        <title>{0}</title>", iXMLReader.encodeXMLString(System.IO.Path.GetFileNameWithoutExtension(XMLfile)));
 			sbFileHeader.AppendLine();
 			sbFileHeader.AppendLine("    </head>");
 			sbFileHeader.AppendLine("    <body>");

@@ -60,12 +60,12 @@ namespace iTuxxxListConverter.Tests
 		{
 			TestLibrary lib = new TestLibrary();
 			int a = lib.Track("Tom & Jerry's <\"Best\">"), b = lib.Track("Radio", file: false), c = lib.Track("二番");
-			lib.Playlist(1, "Mix", false, a, b, c);
+			lib.Playlist(1, "Rock & Pop", false, a, b, c);
 			using (FormDriver app = Convert(lib, false))
 			{
-				string file = Path.Combine(lib.Out, "Mix.WPL");
+				string file = Path.Combine(lib.Out, "Rock & Pop.WPL");
 				XDocument wpl = XDocument.Parse(File.ReadAllText(file, Encoding.UTF8));
-				Assert.Equal("Mix", wpl.Descendants("title").Single().Value);
+				Assert.Equal("Rock & Pop", wpl.Descendants("title").Single().Value);
 				Assert.Equal(new[] { lib.PathOf("Tom & Jerry's <\"Best\">"), lib.PathOf("二番") },
 					wpl.Descendants("media").Select(m => m.Attribute("src").Value));
 			}
