@@ -52,7 +52,7 @@ namespace renzoku4.IO
 			}
 			else
 			{
-				throw new Exception();
+				return "";
 			}
 
 			String Result = "";
@@ -133,7 +133,7 @@ namespace renzoku4.IO
 		public static String GetAbsolutePath(String BasePath ,String TargetPath)
         {
 			System.Uri BasePathUri = new Uri(BasePath);
-			System.Uri AbsolutePathUri = new Uri(BasePathUri, TargetPath);
+			System.Uri AbsolutePathUri = new Uri(BasePathUri, TargetPath.Replace("#", "%23"));
 			String AbsolutePath = AbsolutePathUri.LocalPath;
 			return AbsolutePath;
 		}

@@ -141,7 +141,7 @@ namespace iTuxxxListConverter.iTunes
 								//Extinfo用のString作成
 								strTitle = iTFCTrack.Name;
 								if (strTitle == null) strTitle = "";
-								strArtist = iTFCTrack.Album;
+								strArtist = iTFCTrack.Artist;
 								if (strArtist == null) strArtist = "";
 
 								//NULL許容型で受け取る

@@ -60,7 +60,7 @@ namespace iTunesLib
 	public interface IITFileOrCDTrack : IITTrack
 	{
 		string Name { get; }
-		string Album { get; }
+		string Artist { get; }
 		int Duration { get; }
 		string Location { get; }
 		void Delete();
@@ -216,7 +216,7 @@ namespace iTunesLib
 
 		public string Name { get { return (string)Get("Name"); } }
 
-		public string Album { get { return (string)Get("Album"); } }
+		public string Artist { get { return (string)Get("Artist"); } }
 
 		public int Duration { get { return Get("Total Time") == null ? 0 : int.Parse((string)Get("Total Time")) / 1000; } }
 

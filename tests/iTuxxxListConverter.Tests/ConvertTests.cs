@@ -26,12 +26,12 @@ namespace iTuxxxListConverter.Tests
 		public void M3UOfEachSelectedPlaylistInTheChosenEncoding()
 		{
 			TestLibrary lib = new TestLibrary();
-			int a = lib.Track("夜の歌", "アルバム", 61), b = lib.Track("Radio", file: false), c = lib.Track("Dawn", "", 5);
+			int a = lib.Track("夜の歌", "歌手", 61), b = lib.Track("Radio", file: false), c = lib.Track("Dawn", "", 5);
 			lib.Playlist(1, "Library", true, a, b, c);
 			lib.Playlist(2, "A/B: C", false, a, b, c);
 			using (FormDriver app = Convert(lib, true, x => x.Get<ComboBox>("cmbEncoding").SelectedValue = 932))
 			{
-				Assert.Equal(new[] { "#EXTM3U", "#EXTINF:61,アルバム - 夜の歌", lib.PathOf("夜の歌"), "#EXTINF:5,Dawn.mp3 - Dawn", lib.PathOf("Dawn") },
+				Assert.Equal(new[] { "#EXTM3U", "#EXTINF:61,歌手 - 夜の歌", lib.PathOf("夜の歌"), "#EXTINF:5,Dawn.mp3 - Dawn", lib.PathOf("Dawn") },
 					File.ReadAllLines(Path.Combine(lib.Out, "A／B： C.M3U"), Encoding.GetEncoding(932)));
 				Assert.Equal("1 件変換終了しました。", app.Status);
 				Assert.Empty(app.List.SelectedItems);
@@ -76,7 +76,7 @@ namespace iTuxxxListConverter.Tests
 		{
 			TestLibrary lib = new TestLibrary();
 			string[] names = Enumerable.Range(1, 8).Select(i => "Track" + i).ToArray();
-			lib.Playlist(1, "Mix", false, names.Select(n => lib.Track(n, "Album", 10)).ToArray());
+			lib.Playlist(1, "Mix", false, names.Select(n => lib.Track(n, "Artist", 10)).ToArray());
 			using (FormDriver app = Convert(lib, true, x => x.Get<RadioButton>("radioRandom").Checked = true))
 			{
 				string[] lines = File.ReadAllLines(Path.Combine(lib.Out, "Mix.M3U")).Skip(1).ToArray();
@@ -84,7 +84,7 @@ namespace iTuxxxListConverter.Tests
 				Assert.Equal(16, lines.Length);
 				for (int i = 0; i < 8; i++)
 				{
-					Assert.Equal(lib.PathOf(lines[2 * i].Substring("#EXTINF:10,Album - ".Length)), lines[2 * i + 1]);
+					Assert.Equal(lib.PathOf(lines[2 * i].Substring("#EXTINF:10,Artist - ".Length)), lines[2 * i + 1]);
 				}
 				Assert.Equal(names.Select(lib.PathOf).OrderBy(p => p), written.OrderBy(p => p));
 				Assert.NotEqual(names.Select(lib.PathOf), written);

@@ -27,12 +27,12 @@ namespace iTuxxxListConverter.Tests
 		public string PathOf(string name) { return Path.Combine(Folder, name + ".mp3"); }
 
 		/// <summary>Adds a track; its file is made unless it is missing or not a file.</summary>
-		public int Track(string name, string album = "Album", int seconds = 60, bool file = true, bool missing = false, bool disabled = false)
+		public int Track(string name, string artist = "Artist", int seconds = 60, bool file = true, bool missing = false, bool disabled = false)
 		{
 			int id = ++nextId;
 			if (file && !missing) File.WriteAllBytes(PathOf(name), new byte[0]);
 			tracks.AppendFormat("<key>{0}</key><dict><key>Track ID</key><integer>{0}</integer><key>Name</key><string>{1}</string>", id, Escape(name))
-				.AppendFormat("<key>Album</key><string>{0}</string><key>Total Time</key><integer>{1}</integer>", Escape(album), seconds * 1000 + 400)
+				.AppendFormat("<key>Artist</key><string>{0}</string><key>Total Time</key><integer>{1}</integer>", Escape(artist), seconds * 1000 + 400)
 				.AppendFormat("<key>Track Type</key><string>{0}</string><key>Location</key><string>{1}</string>", file ? "File" : "URL",
 					Escape(file ? new Uri(PathOf(name)).AbsoluteUri : "http://stream.invalid/" + id))
 				.Append(disabled ? "<key>Disabled</key><true/>" : "").Append("</dict>");
