@@ -681,11 +681,11 @@ namespace renzoku4
 			IComparer myComparer;
 			if (order == 0)
 			{
-				myComparer = new mySotrAscClass();
+				myComparer = new mySortAscClass();
 			}
 			else
 			{
-				myComparer = new mySotrDescClass();
+				myComparer = new mySortDescClass();
 			}
 
 			Array.Sort(toSort, myComparer);
@@ -701,7 +701,7 @@ namespace renzoku4
 			return blnResult;
 		}
 
-		class mySotrAscClass : IComparer
+		class mySortAscClass : IComparer
 		{
 			#region IComparer メンバ
 
@@ -715,7 +715,7 @@ namespace renzoku4
 			#endregion
 		}
 
-		class mySotrDescClass : IComparer
+		class mySortDescClass : IComparer
 		{
 			#region IComparer メンバ
 
