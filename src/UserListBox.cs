@@ -48,10 +48,8 @@ namespace iTuxxxListConverter
 		/// <param name="m"></param>
 		protected override void WndProc(ref System.Windows.Forms.Message m)
 		{
-			int msg = m.Msg;
-
 			// WM_LBUTTONDOWNなら、クリックを無視する
-			if ((msg == UserListBox.WM_LBUTTONDOWN) && (this.IgnoreClick == true))
+			if ((m.Msg == UserListBox.WM_LBUTTONDOWN) && (this.IgnoreClick == true))
 			{
 				return;
 			}

@@ -887,8 +887,7 @@ namespace iTuxxxListConverter
 			textDirectory.Text = renzoku4.IO.PathUtil.RemoveEndsSeparator(textDirectory.Text);
 			myParameter.SavePath = textDirectory.Text;
 
-			object objEnc = cmbEncoding.SelectedItem;
-			myParameter.SaveEncoding = ((EncodingInfo)objEnc).GetEncoding();
+			myParameter.SaveEncoding = ((EncodingInfo)cmbEncoding.SelectedItem).GetEncoding();
 			
 			try
 			{
@@ -1188,9 +1187,7 @@ namespace iTuxxxListConverter
         private void backgroundWorkerRemoveDeadTracks_DoWork(object sender, DoWorkEventArgs e)
         {
             SetProgressBarMaximum(myTunesCtrl.getAllTrackCount(), progressBar);
-            int retcount = myTunesCtrl.removeDeadTracks();
-
-            e.Result = retcount;
+            e.Result = myTunesCtrl.removeDeadTracks();
 
         }
 

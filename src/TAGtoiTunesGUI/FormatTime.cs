@@ -11,7 +11,7 @@ namespace renzoku4
 
 			//秒以下を切り捨て、文字列にして返す
 			int intHH;
-			intHH = (int)(ts.Days * 24 + ts.Hours);
+			intHH = ts.Days * 24 + ts.Hours;
 			if(intHH > 0)
 			return String.Format("{0:D2}:{1:D2}:{2:D2}",
 				intHH,
@@ -30,7 +30,7 @@ namespace renzoku4
 
 			//秒以下を切り捨て、文字列にして返す
 			int intH;
-			intH = (int)(ts.Days * 24 + ts.Hours);
+			intH = ts.Days * 24 + ts.Hours;
 			if(intH > 0)
 			return String.Format("{0}:{1}:{2:D2}",
 				intH,
