@@ -830,6 +830,8 @@ namespace iTuxxxListConverter
 					setSelectedAll(true);
 					listPlayLists.EndUpdate();
 				}
+				else
+					listPlayLists.Items.Clear();
 			}
 			catch (Exception ex)
 			{

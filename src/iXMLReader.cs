@@ -25,32 +25,34 @@ namespace iTuxxxListConverter
 			try
 			{
 				if(!System.IO.File.Exists(XMLfile))throw new System.IO.FileNotFoundException();
-				XmlTextReader reader = new XmlTextReader(XMLfile);
-				reader.DtdProcessing = DtdProcessing.Ignore;
-				reader.XmlResolver = null;
-				while (reader.Read())
+				using (XmlTextReader reader = new XmlTextReader(XMLfile))
 				{
-					switch (reader.NodeType)
+					reader.DtdProcessing = DtdProcessing.Ignore;
+					reader.XmlResolver = null;
+					while (reader.Read())
 					{
-						case XmlNodeType.Element:
-							if (reader.LocalName == KEY && reader.ReadString() == LOCATION)
-							{
-								while (reader.Read())
+						switch (reader.NodeType)
+						{
+							case XmlNodeType.Element:
+								if (reader.LocalName == KEY && reader.ReadString() == LOCATION)
 								{
-									if (reader.LocalName == STRINGvalue)
+									while (reader.Read())
 									{
-										aryPath.Add(reader.ReadString());
-										break;
-									}
-									else
-									{
-										break;
+										if (reader.LocalName == STRINGvalue)
+										{
+											aryPath.Add(reader.ReadString());
+											break;
+										}
+										else
+										{
+											break;
+										}
 									}
 								}
-							}
-							break;
-						case XmlNodeType.EndElement:
-							break;
+								break;
+							case XmlNodeType.EndElement:
+								break;
+						}
 					}
 				}
 				//ネットワークドライブ対応(ver1.0.1.1)

@@ -249,7 +249,7 @@ namespace renzoku4
 			string stPlayPath = "";
 			if (FilePath.Count - 1 >= intIndex)
 				stPlayPath = (string)FilePath[intIndex];
-			else if (FilePath.Count > 1)
+			else if (FilePath.Count > 0)
 			{
 				intNowPlayIndex = 0;
 				stPlayPath = (string)FilePath[intNowPlayIndex];
@@ -458,6 +458,10 @@ namespace renzoku4
 			if (down == intNowPlayIndex)
 			{
 				intNowPlayIndex = up;
+			}
+			else if (up == intNowPlayIndex)
+			{
+				intNowPlayIndex = down;
 			}
 			Object myObject = FilePath[up];
 			FilePath[up] = FilePath[down];
@@ -675,6 +679,7 @@ namespace renzoku4
 				list_item_struct.extinfo = (string)this.ExtInfo[target[i]];
 				list_item_struct.filepath = (string)this.FilePath[target[i]];
 				list_item_struct.playedindex = (bool)this.PlayedIndex[target[i]];
+				list_item_struct.index = target[i];
 				toSort.SetValue(list_item_struct, i);
 			}
 
@@ -690,14 +695,19 @@ namespace renzoku4
 
 			Array.Sort(toSort, myComparer);
 
+			int intNewPlayIndex = intNowPlayIndex;
 			for(i = 0; i < toSort.Length; i++)
 			{
 				list_item_struct = (LIST_ITEM_STRUCT)toSort.GetValue(i);
 				this.FilePath[target[i]] = list_item_struct.filepath;
 				this.ExtInfo[target[i]] = list_item_struct.extinfo;
 				this.PlayedIndex[target[i]] = list_item_struct.playedindex;
+				if (list_item_struct.index == intNowPlayIndex)
+					intNewPlayIndex = target[i];
 			}
+			intNowPlayIndex = intNewPlayIndex;
 			this.changed = true;
+			blnResult = true;
 			return blnResult;
 		}
 
@@ -734,6 +744,7 @@ namespace renzoku4
 			public string extinfo;
 			public string filepath;
 			public bool playedindex;
+			public int index;
 		}
 
 	}

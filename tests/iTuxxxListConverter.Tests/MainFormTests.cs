@@ -72,6 +72,9 @@ namespace iTuxxxListConverter.Tests
 				app.List.ClearSelected();
 				app.Click("btnReload");
 				Assert.Equal(4, app.List.SelectedItems.Count);
+				new TestLibrary().Use();
+				app.Click("btnReload");
+				Assert.Empty(app.Items);
 			}
 		}
 
